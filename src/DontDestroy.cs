@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DontDestroy : MonoBehaviour {
+
+	/// <summary>
+	/// Keeps this object across scene loads.
+	/// </summary>
+	void Awake() {
+		DontDestroyOnLoad(gameObject);
+	}
+}

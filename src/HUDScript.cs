@@ -1,0 +1,82 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Pushes the HUD side panels out for wider screens and places HUD objects over world positions
+/// each frame.
+/// </summary>
+public class HUDScript : MonoBehaviour {
+	
+	private GameObject mainCamera;
+	private GameObject HUDCamera;
+	
+	private int width;
+	private int height;
+	
+	/// <summary>
+	/// A request to place one HUD object over a world point for the current frame only.
+	/// </summary>
+	struct HUDResetPosition {
+		public GameObject HUDObject;
+		public Vector3 worldPosition;
+	}
+	private List<HUDResetPosition> setHUDList;
+
+	// Use this for initialization
+	void Start () {
+		mainCamera = GameObject.Find("Main Camera");
+		HUDCamera = gameObject.transform.FindChild("Base/Camera").gameObject;
+
+		width = Screen.width;
+		height = Screen.height;
+		//16:9 ratio - 4:3 ratio
+		float offset = (float)width / height - 1.34f;
+		Vector3 pos = gameObject.transform.FindChild("Base/Left").position;
+		pos.x -= offset;
+		gameObject.transform.FindChild("Base/Left").position = pos;
+		pos = gameObject.transform.FindChild("Base/Right").position;
+		pos.x += offset;
+		gameObject.transform.FindChild("Base/Right").position = pos;
+
+		setHUDList = new List<HUDResetPosition>();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		if(width != Screen.width || height != Screen.height) {
+			width = Screen.width;
+			height = Screen.height;
+			//16:9 ratio - 4:3 ratio
+			float offset = (float)width / height - 1.34f;
+			// Rebuilt from a fixed base of (10, 10, 0), not the current position, so repeated
+			// resizes don't accumulate. The first layout in Start offsets the scene position
+			// instead.
+			Vector3 pos = new Vector3(10.0f, 10.0f, 0.0f);
+			pos.x -= offset;
+			gameObject.transform.FindChild("Base/Left").position = pos;
+			pos = new Vector3(10.0f, 10.0f, 0.0f);
+			pos.x += offset;
+			gameObject.transform.FindChild("Base/Right").position = pos;
+		}
+	}
+
+	void LateUpdate() {
+		foreach(HUDResetPosition hrp in setHUDList) {
+			// Maps the world point to screen space with the main camera, then back into the HUD
+			// camera's world.
+			Vector3 newPos = HUDCamera.camera.ScreenToWorldPoint(mainCamera.camera.WorldToScreenPoint(hrp.worldPosition));
+			newPos.z = 0.0f;
+			hrp.HUDObject.transform.position = newPos;
+		}
+		// Requests last one frame, so callers must call SetHUDPosition every frame to keep an
+		// object tracked.
+		setHUDList.Clear();
+	}
+
+	public void SetHUDPosition(GameObject HUDObj, Vector3 worldPos) {
+		HUDResetPosition hrp;
+		hrp.HUDObject = HUDObj;
+		hrp.worldPosition = worldPos;
+		setHUDList.Add(hrp);
+	}
+}

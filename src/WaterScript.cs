@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class WaterScript : MonoBehaviour {
+
+	public WaterScript() {}
+
+	void OnTriggerEnter(Collider other)
+	{
+		// Drops any firebomb regardless of layer.
+		if( other.gameObject.tag == "molotov" )
+		{
+			other.gameObject.GetComponent<CocktailController>().Drop();
+		}
+	}
+}

@@ -1215,7 +1215,7 @@ public class PlayerController : MonoBehaviour {
 				characterRoot.animation.Blend(shootAnimationClips[2].name, 1f, 0f);
 			} else if(currentWeapon.GetComponent<WeaponAttribute>().weaponType == WeaponAttribute.WEAPON_TYPE._TANK) {
 				characterRoot.animation.Blend(shootAnimationClips[3].name, 1f, 0f);
-			} else if(currentWeapon.GetComponent<WeaponAttribute>().weaponType == WeaponAttribute.WEAPON_TYPE._NONE) {
+			} else if(currentWeapon.GetComponent<WeaponAttribute>().weaponType == WeaponAttribute.WEAPON_TYPE._DAMAGE_AREA) {
 				PlayAnimation(swingAnimationClip.name, false, true);
 			} else if(currentWeapon.GetComponent<WeaponAttribute>().weaponType == WeaponAttribute.WEAPON_TYPE._BULLET) {
 				PlayAnimation(shootAnimationClips[0].name, false, false);

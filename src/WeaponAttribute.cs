@@ -82,7 +82,7 @@ public class WeaponAttribute : MonoBehaviour {
 			currentBulletCount--;
 
 		DamageAttribute atr = damageObject.GetComponent<DamageAttribute>();
-		if(atr.damageType == DamageAttribute.DAMAGE_TYPE._BULLET_BASE){
+		if(atr.damageType == DamageAttribute.DAMAGE_TYPE._AREA_HIT){
 			if(damageObject.layer == LayerMask.NameToLayer("player_attack")){
 				GameObject shootobj = null;
 				// Laser and Flame copies keep the template's parent and local transform, so they

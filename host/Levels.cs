@@ -64,16 +64,20 @@ public static class Levels {
 		Obj("Loading").AddComponent<LoadingSceneScript>();
 	}
 
-	// The title scene also holds the roots that live across levels.
-	static void Title() {
-		MainCamera();
-		Obj("Main Camera/Fade").GetComponent<tk2dSlicedSprite>();
+	// The roots that live across levels. The title scene holds them.
+	public static void PersistentRoots() {
 		Obj("BBScore").AddComponent<DontDestroy>();
 		Obj("BBScore/BBScoreBoard", 0, 0, 0).AddComponent<BBScoreBoard>();
 		Obj("AudioController").AddComponent<AudioController>();
 		Obj("AudioController").AddComponent<DontDestroy>();
 		Obj("FixedFrameObject").AddComponent<FixedFrameManager>();
 		Obj("FixedFrameObject").AddComponent<DontDestroy>();
+	}
+
+	static void Title() {
+		MainCamera();
+		Obj("Main Camera/Fade").GetComponent<tk2dSlicedSprite>();
+		PersistentRoots();
 
 		TitleSceneScript title = Obj("Title").AddComponent<TitleSceneScript>();
 		title.buttons = Obj("Title/buttons");

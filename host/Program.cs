@@ -27,7 +27,12 @@ public static class Program {
 		Screen.width = 1280;
 		Screen.height = 800;
 		Levels.Register();
+		if(level == "Select" || level == "Credit") {
+			// As if the player had come through the title, which makes the roots that live across levels.
+			Engine.BuildScene(Levels.PersistentRoots);
+		}
 		Engine.LoadLevelNow(level);
+		Engine.Frame();
 		Console.WriteLine(help);
 
 		string line;

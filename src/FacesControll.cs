@@ -6,6 +6,9 @@ public class FacesControll : MonoBehaviour
 
 	void OnEnable(){
 	    EasyTouch.On_SimpleTap += On_SimpleTap;
+	    EasyTouch.On_DragStart += On_DragStart;
+	    EasyTouch.On_Drag += On_Drag;
+	    EasyTouch.On_DragEnd += On_DragEnd;
 	}
 	
 	void OnDisable(){
@@ -18,6 +21,9 @@ public class FacesControll : MonoBehaviour
 	
 	void UnsubscribeEvent(){
 	    EasyTouch.On_SimpleTap -= On_SimpleTap;
+	    EasyTouch.On_DragStart -= On_DragStart;
+	    EasyTouch.On_Drag -= On_Drag;
+	    EasyTouch.On_DragEnd -= On_DragEnd;
 	}
 
 	void On_SimpleTap(Gesture gesture) {

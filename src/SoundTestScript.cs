@@ -325,6 +325,8 @@ public class SoundTestScript : MonoBehaviour {
 		if (GUI.Button(new Rect(600,520,150,20), "point_counter_01"))
 			AudioController.Play("point_counter_01");
 		
+		DrawGuiRightSide();
+		DrawGuiBottom();
 	}
 	
 	private void DrawGuiRightSide(){

@@ -870,9 +870,9 @@ public class StageSelectSceneScript : MonoBehaviour {
 		}
 	}
 	
-	public void UpdateLifeBar(int life)
+	public void UpdateLifeBar(float life)
 	{
-		SetLifeBarState(life);		
+		SetLifeBarState((int)life);		
 	}
 	
 	private void FadeIn()

@@ -28,12 +28,32 @@ static class Play {
 		Engine.Frame();
 	}
 
+	// Loads another level, as a scene change that has passed through loading does.
+	public static void Load(string level) {
+		Engine.LoadLevelNow(level);
+		Engine.Frame();
+	}
+
 	public static GameObject Obj(string path) {
 		return Engine.Lookup(path);
 	}
 
 	public static void Press(string path, string message) {
 		Obj(path).SendMessage(message);
+		Engine.Frame();
+	}
+
+	public static string Text(string path) {
+		return Obj(path).GetComponent<tk2dTextMesh>().shownText;
+	}
+
+	public static string Sprite(string path) {
+		return tk2dBaseSprite.GetSpriteName(Obj(path).GetComponent<tk2dSprite>().spriteId);
+	}
+
+	// A click at a screen point read from the top left, as the host's click command gives it.
+	public static void Click(float x, float y) {
+		Input.Click(new Vector3(x, Screen.height - y, 0));
 		Engine.Frame();
 	}
 }

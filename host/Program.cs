@@ -37,6 +37,7 @@ public static class Program {
 
 		string line;
 		while((line = Console.ReadLine()) != null) {
+			line = line.Split('#')[0];
 			List<string> words = Split(line);
 			if(words.Count == 0) {
 				continue;

@@ -81,14 +81,13 @@ public class DamageAttribute : MonoBehaviour {
 				isActiveReal = false;
 				gameObject.SetActive(false);
 				
-				// Expiry deactivates first, so the rpg case below turns the same object into a
-				// short explosion that is also hidden.
 				if(damageType!=DAMAGE_TYPE._AREA_HIT) {
 					//bazooka bullet explosion
 					if(gameObject.name.Contains("bullet_rpg")) {
 						// Rpg rounds turn into a 70-damage area hit lasting 0.16s, so this block
 						// runs once more and then reaches the _AREA_HIT branch.
 						ChangeDamageType(DAMAGE_TYPE._AREA_HIT, 70, 70, 0.16f, 2.0f, 0.2f);
+						gameObject.SetActive(true);
 						gameObject.GetComponent<BoxCollider>().size = new Vector3(1,1,40);
 						GameObject.Find("FXManager").GetComponent<FXManager>().SpawnParticle(FX_NAME._EXPLOSION_SMALL, gameObject.transform.position);
 					}

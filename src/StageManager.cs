@@ -322,6 +322,7 @@ public class StageManager : MonoBehaviour
 		player.GetComponent<PlayerController>().SetControlEnable(false);
 
 		DeleteBaseEnemy();
+		SavePlaydata();
 
 		if (GameplayDataManager.selectedPlaySide == "A")
 		{
@@ -382,7 +383,7 @@ public class StageManager : MonoBehaviour
 		PlayerPrefs.SetString("NextScene", "Select");
 
 		// Must come after the stage counters change so that they are saved.
-		SavePlaydata();
+		GameplayDataManager.SaveData();
 
 		waitingTime = 5f; // Wait 5.0f sec.
 		currentProgressState = PROGRESS_STATE._WAITING;

@@ -5,7 +5,8 @@
 // It does not ease: every easetype runs linear (start and end values are exact). Only the
 // looptype "loop" is known (restart forever). No paths, no "islocal", no other tween kinds or
 // keys. Positions are world positions; shakes use UnityEngine.Random. A new tween of the same
-// kind on the same object (ValueTo excepted) stops the running one when it starts.
+// kind on the same object (ValueTo excepted) stops the running one when it starts, unless it is
+// the same tween again, which is dropped.
 using System.Collections;
 using UnityEngine;
 
@@ -119,6 +120,9 @@ public class iTween : MonoBehaviour {
 				return;
 			}
 			Begin();
+			if (finished) {
+				return;
+			}
 		}
 		runningTime += Time.deltaTime;
 		if (runningTime < time) {
@@ -144,8 +148,13 @@ public class iTween : MonoBehaviour {
 		if (type != "value") {
 			foreach (iTween other in gameObject.GetComponents<iTween>()) {
 				if (other != this && other.running && !other.finished && other.type == type) {
-					other.finished = true;
-					Destroy(other);
+					// The same tween again leaves the running one alone; another one replaces it.
+					iTween dropped = other.arg == arg && other.time == time && other.onComplete == onComplete ? this : other;
+					dropped.finished = true;
+					Destroy(dropped);
+					if (dropped == this) {
+						return;
+					}
 				}
 			}
 		}

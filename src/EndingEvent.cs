@@ -202,4 +202,12 @@ public class EndingEvent : MonoBehaviour
     {
 
     }
+
+    /// <summary>
+    /// Stops the ending on the player's death or a quit, so it cannot go on to a clear.
+    /// </summary>
+    public void OnEventFail()
+    {
+        enabled = false;
+    }
 }

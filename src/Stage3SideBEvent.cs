@@ -239,4 +239,11 @@ public class Stage3SideBEvent : MonoBehaviour {
 			this.curDisarming = 0;
 		}
 	}
+
+	/// <summary>
+	/// Stops the event on a fail, the player's death or a quit, so the hold cannot run on to a clear.
+	/// </summary>
+	public void OnEventFail(){
+		this.enabled = false;
+	}
 }

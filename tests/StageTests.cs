@@ -110,12 +110,35 @@ public class StageFlowTests {
 		StageScene.Enter("Ending", "8", typeof(EndingEvent), StageScene.Ending);
 		Engine.Run(2.5f);
 		StageScene.Key(KeyCode.D, 10);
+		// The character played is hidden among the others, the empty slots are filled, and they wander.
+		Assert.False(Play.Obj("NPC/npc2").activeSelf);
+		Assert.Equal(9, Play.Obj("NPC").GetComponentsInChildren<EndingNPCController>().Length);
+		Assert.NotNull(Play.Obj("NPC/Coffee Mania(Clone)"));
+		Assert.NotEqual(0f, Play.Obj("NPC/npc0").transform.position.x);
 		Engine.Run(7);
 		Assert.True(Play.Obj("HUD/Alert/Text_Clear").activeSelf);
 		Assert.Equal(1, data.clearCount);
 		Assert.Equal("1,1,1,Doctor,0,0,True,50,False,0,False,0,False,0,False,0,False,0,False,0,False,0,0,1000", PlayerPrefs.GetString("SidaASavaData"));
 		Assert.StartsWith("0,1,0", PlayerPrefs.GetString("BBScoreSideA"));
 		Assert.Equal("Select", PlayerPrefs.GetString("NextScene"));
+		Assert.Empty(Debug.errors);
+	}
+
+	[Fact]
+	public void QuittingTheEndingOnItsWayUpstairsIsNoClear() {
+		Play.Start("Title");
+		GameplayDataManager.sideAData.recentCharacter = "Doctor";
+		GameplayDataManager.sideAData.openedStage = "7";
+		StageScene.Enter("Ending", "8", typeof(EndingEvent), StageScene.Ending);
+		Engine.Run(5);
+		Play.Obj("Player").transform.position = new Vector3(13.8f, 0, 0);
+		Engine.Run(6);
+		StageScene.Touch("Right/Pause");
+		Play.Press("HUD/PauseMenu", "ExitButtonPressed");
+		Engine.Run(1);
+		Assert.True(Play.Obj("HUD/Alert/Text_Gameover").activeSelf);
+		Assert.False(Play.Obj("HUD/Alert/Text_Clear").activeSelf);
+		Assert.Equal(0, GameplayDataManager.sideAData.clearCount);
 		Assert.Empty(Debug.errors);
 	}
 }

@@ -6,7 +6,8 @@
 // looptype "loop" is known (restart forever). No paths, no "islocal", no other tween kinds or
 // keys. Positions are world positions; shakes use UnityEngine.Random. A new tween of the same
 // kind on the same object (ValueTo excepted) stops the running one when it starts, unless it is
-// the same tween again, which is dropped.
+// the same tween again, which is dropped (at once when it is issued while that one runs, so one
+// issued on the frame the running one ends does not start over, whichever script updates first).
 using System.Collections;
 using UnityEngine;
 
@@ -103,6 +104,16 @@ public class iTween : MonoBehaviour {
 		t.onComplete = args["oncomplete"] as string;
 		t.onCompleteTarget = args["oncompletetarget"] as GameObject;
 		t.onCompleteParams = args["oncompleteparams"];
+		foreach (iTween other in target.GetComponents<iTween>()) {
+			if (other != t && other.running && !other.finished && other.type == type && type != "value" && t.Same(other)) {
+				t.finished = true;
+				Destroy(t);
+			}
+		}
+	}
+
+	bool Same(iTween other) {
+		return other.arg == arg && other.time == time && other.onComplete == onComplete;
 	}
 
 	// int, double and float values are all accepted; a missing value is 0.
@@ -149,7 +160,7 @@ public class iTween : MonoBehaviour {
 			foreach (iTween other in gameObject.GetComponents<iTween>()) {
 				if (other != this && other.running && !other.finished && other.type == type) {
 					// The same tween again leaves the running one alone; another one replaces it.
-					iTween dropped = other.arg == arg && other.time == time && other.onComplete == onComplete ? this : other;
+					iTween dropped = Same(other) ? this : other;
 					dropped.finished = true;
 					Destroy(dropped);
 					if (dropped == this) {

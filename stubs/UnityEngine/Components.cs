@@ -138,10 +138,6 @@ namespace UnityEngine {
 		public bool IsPlaying(string name) {
 			return playing.Contains(name);
 		}
-
-		public IEnumerable<string> Playing() {
-			return playing;
-		}
 	}
 
 	public class AudioClip : Object {

@@ -482,7 +482,5 @@ namespace UnityEngine {
 
 	public class AsyncOperation {
 		public bool isDone;
-
-		public float progress { get { return isDone ? 1.0f : 0.0f; } }
 	}
 }

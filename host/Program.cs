@@ -64,7 +64,11 @@ public static class Program {
 			return;
 		case "press":
 			GameObject target = Lookup(w[1]);
-			if(target != null) {
+			if(target != null && (w[2] == "UnlockFullVersion" || target.GetComponent<InAppBillingManager>() != null)) {
+				// These answer the store; only the store stand-in may make them.
+				Console.WriteLine("refused: only the store sends " + w[2]);
+			}
+			else if(target != null) {
 				if(w.Count > 3) {
 					target.SendMessage(w[2], Argument(w[3]));
 				}

@@ -94,12 +94,13 @@ public class Stage5SideBEvent : MonoBehaviour {
 	
 	/// <summary>
 	/// Adds 10 to the enemy cap, subtracts 50 from spawn chance and forces 10 spawns for 10 s;
-	/// calling again mid-penalty resets the timer but stacks the cap and chance changes, while
-	/// InactivePenalty undoes only one set.
+	/// calling again mid-penalty restarts the timer and forces the spawns again.
 	/// </summary>
 	public void ActivePenalty() {
-		stage.GetComponent<StageManager>().AddEnemyMaxCount(10);
-		stage.GetComponent<StageManager>().AddEnemySpawnChance(-50);
+		if(!penaltyActivity) {
+			stage.GetComponent<StageManager>().AddEnemyMaxCount(10);
+			stage.GetComponent<StageManager>().AddEnemySpawnChance(-50);
+		}
 		stage.GetComponent<StageManager>().ForceSpawn(10);
 		penaltyTime = 10.0f;
 		penaltyActivity = true;

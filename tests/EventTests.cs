@@ -325,7 +325,16 @@ public class EventTests {
 		Defend(15);
 		Assert.Equal("02 : 50", Play.Text("HUD/Base/timeCounter"));
 		Assert.Equal(3, Count("CivilRoot"));
-		Defend(170);
+		// Two calm bystanders killed a second apart: one penalty, which ends 10 s after the second.
+		StageManager stage = Play.Obj("Stage").GetComponent<StageManager>();
+		int cap = stage.enemyMaxCount, chance = stage.enemySpawnChance;
+		S.Hit(Play.Obj("CivilRoot").transform.GetChild(0).gameObject, "club", "player_attack", 5000, Player().position.x);
+		Defend(1);
+		S.Hit(Play.Obj("CivilRoot").transform.GetChild(1).gameObject, "club", "player_attack", 5000, Player().position.x);
+		Assert.Equal(new[] { cap + 10, chance - 50 }, new[] { stage.enemyMaxCount, stage.enemySpawnChance });
+		Defend(10);
+		Assert.Equal(new[] { cap, chance }, new[] { stage.enemyMaxCount, stage.enemySpawnChance });
+		Defend(160);
 		Assert.True(Shown("HUD/Alert/Text_Clear"));
 		Assert.False(Shown("HUD/Base/timeCounter"));
 		Assert.True(Play.Obj("CivilRoot").transform.GetChild(0).GetComponent<Stage5CivilBController>().IsDead());

@@ -304,6 +304,7 @@ public class Stage4SideAEvent : MonoBehaviour {
 		molotov1.GetComponent<Stage4MolotovAController>().Die(false);
 		molotov2.GetComponent<Stage4MolotovAController>().Die(false);
 		molotov3.GetComponent<Stage4MolotovAController>().Die(false);
+		container.GetComponent<Stage4ContainerAController>().enabled = false;
 		this.enabled = false;
 	}
 }

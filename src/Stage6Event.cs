@@ -267,5 +267,7 @@ public class Stage6Event : MonoBehaviour {
 		foreach(Stage6MONAController child in childMona) {
 			child.Laugh();
 		}
+		// A quit or a death during the clear sequence stays a fail.
+		this.enabled = false;
 	}
 }

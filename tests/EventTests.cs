@@ -36,6 +36,17 @@ public class EventTests {
 		Assert.Equal("Select", PlayerPrefs.GetString("NextScene"));
 	}
 
+	// Pause, then Exit: the stage is lost, even while its clear is still playing out.
+	static void Quit() {
+		string stages = GameplayDataManager.sideAData.openedStage + GameplayDataManager.sideAData.recentStage;
+		S.Touch("Right/Pause");
+		Play.Press("HUD/PauseMenu", "ExitButtonPressed");
+		Engine.Run(2.5f);
+		AssertFail();
+		Assert.Equal(stages, GameplayDataManager.sideAData.openedStage + GameplayDataManager.sideAData.recentStage);
+		Assert.Empty(Debug.errors);
+	}
+
 	[Fact]
 	public void Stage1SideA_CarsRushingPastThePlayerCrashIntoTheBuildingUntilItFalls() {
 		S.Begin("Stage1SideA", "1", typeof(Stage1SideAEvent), S.Stage1SideA);
@@ -229,6 +240,10 @@ public class EventTests {
 		Assert.Empty(Debug.errors);
 
 		S.Stage4Play("A");
+		ThrowAtTheContainer(3, 21.5f);
+		Quit();
+
+		S.Stage4Play("A");
 		Engine.Run(71.5f);
 		Assert.False(Shown("HUD/Alert/Text_Gameover"));
 		Engine.Run(1);
@@ -368,6 +383,12 @@ public class EventTests {
 		Assert.True(Shown("Stage/FIXED/smokeEffect"));
 		Assert.True(Shown("HUD/Alert/Text_Clear"));
 		Assert.Equal(new[] { "SendMessage OnEventClear has no receiver!" }, Debug.errors);
+
+		S.Begin("Stage6", "6", typeof(Stage6Event), S.Stage6);
+		Engine.Run(6);
+		Player().position = new Vector3(32.6f, 0, 0);
+		Engine.Run(1.2f);
+		Quit();
 
 		// MONAs spawning behind the player past the guards' hall claw it to death.
 		S.Begin("Stage6", "6", typeof(Stage6Event), S.Stage6);

@@ -138,7 +138,7 @@ public class Stage2CivilAController : MonoBehaviour {
 			}
 			else
 			{
-				if(this.gameObject.transform.localScale.x < 0.0f)
+				if(this.gameObject.transform.localScale.x > 0.0f)
 					GameObject.Find("FXManager").GetComponent<FXManager>().SpawnParticle(FX_NAME._BLOOD, FXPoint_R.transform.position);
 				else
 					GameObject.Find("FXManager").GetComponent<FXManager>().SpawnParticle(FX_NAME._BLOOD, FXPoint_L.transform.position);

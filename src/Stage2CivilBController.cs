@@ -101,7 +101,7 @@ public class Stage2CivilBController : MonoBehaviour {
 			}
 			else
 			{
-				if(this.gameObject.transform.localScale.x < 0.0f)
+				if(this.gameObject.transform.localScale.x > 0.0f)
 					GameObject.Find("FXManager").GetComponent<FXManager>().SpawnParticle(FX_NAME._BLOOD, FXPoint_R.transform.position);
 				else
 					GameObject.Find("FXManager").GetComponent<FXManager>().SpawnParticle(FX_NAME._BLOOD, FXPoint_L.transform.position);

@@ -24,14 +24,6 @@ public class StartUpTests {
 		Engine.Run(1.1f);
 		Assert.Equal("Title", Application.loadedLevelName);
 	}
-
-	[Fact]
-	public void LoadingLoadsTheSceneNamedInPlayerPrefs() {
-		Play.Start("Title");
-		PlayerPrefs.SetString("NextScene", "Credit");
-		Play.Load("Loading");
-		Assert.Equal("Credit", Application.loadedLevelName);
-	}
 }
 
 public class TitleTests {

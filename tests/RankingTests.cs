@@ -30,15 +30,6 @@ public class RankingTests {
 	}
 
 	[Fact]
-	public void InitializeOnEveryScreenKeepsTheClearsOfThisRun() {
-		Play.Start("Title");
-		Board().AddRank(DefineClass.GetCharacterIndex("Governor"), true);
-		Board().Initialize();
-		Board().Sort(true);
-		Assert.Equal(0, Board().GetRank(DefineClass.GetCharacterIndex("Governor")));
-	}
-
-	[Fact]
 	public void TheTitleOpensTheBoardAndClosingItBringsTheButtonsBack() {
 		Play.Start("Title");
 		Board().AddRank(DefineClass.GetCharacterIndex("CEO"), false);

@@ -23,7 +23,6 @@ public class AudioCategory {
 }
 
 public class AudioItem {
-	public string Name;
 	public AudioCategory category;
 	public AudioClip clip;
 }
@@ -31,7 +30,6 @@ public class AudioItem {
 public class AudioObject : MonoBehaviour {
 	public string audioID { get; internal set; }
 	public AudioCategory category { get; internal set; }
-	public bool paused { get; internal set; }
 
 	// Category volume * global volume, as it is now.
 	public float volume {
@@ -147,7 +145,6 @@ public class AudioController : MonoBehaviour {
 		if (music == null) {
 			return false;
 		}
-		music.paused = true;
 		return true;
 	}
 
@@ -155,7 +152,6 @@ public class AudioController : MonoBehaviour {
 		if (music == null) {
 			return false;
 		}
-		music.paused = false;
 		return true;
 	}
 
@@ -199,7 +195,6 @@ public class AudioController : MonoBehaviour {
 
 	public static AudioItem AddToCategory(AudioCategory category, AudioClip audioClip, string audioID) {
 		AudioItem item = new AudioItem();
-		item.Name = audioID;
 		item.category = category;
 		item.clip = audioClip;
 		items[audioID] = item;
@@ -308,7 +303,6 @@ public class AudioController : MonoBehaviour {
 			playing.Add(obj);
 		}
 		obj.category = category;
-		obj.paused = false;
 		LastPlayed = audioID + " (" + category.Name + ") volume " + obj.volume.ToString(CultureInfo.InvariantCulture);
 		Debug.Log("[audio] " + LastPlayed);
 		return obj;

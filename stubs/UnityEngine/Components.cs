@@ -100,8 +100,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool isPlaying { get { return playing.Count > 0; } }
-
 		public void AddClip(AnimationClip clip, string newName) {
 			clips[newName] = clip;
 		}
@@ -146,7 +144,6 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1.0f;
 
 		public bool isPlaying { get; private set; }
 

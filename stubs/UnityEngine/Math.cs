@@ -8,11 +8,6 @@ namespace UnityEngine {
 	public struct Vector2 {
 		public float x;
 		public float y;
-
-		public Vector2(float x, float y) {
-			this.x = x;
-			this.y = y;
-		}
 	}
 
 	public struct Vector3 {
@@ -24,9 +19,6 @@ namespace UnityEngine {
 			this.x = x;
 			this.y = y;
 			this.z = z;
-		}
-
-		public Vector3(float x, float y) : this(x, y, 0) {
 		}
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
@@ -53,10 +45,6 @@ namespace UnityEngine {
 
 		public static Vector3 operator *(float d, Vector3 a) {
 			return a * d;
-		}
-
-		public static Vector3 operator /(Vector3 a, float d) {
-			return new Vector3(a.x / d, a.y / d, a.z / d);
 		}
 
 		public static bool operator ==(Vector3 a, Vector3 b) {
@@ -133,9 +121,6 @@ namespace UnityEngine {
 			this.g = g;
 			this.b = b;
 			this.a = a;
-		}
-
-		public Color(float r, float g, float b) : this(r, g, b, 1) {
 		}
 
 		public static Color white { get { return new Color(1, 1, 1, 1); } }

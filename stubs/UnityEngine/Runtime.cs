@@ -182,7 +182,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum KeyCode { None, A, D, S, W, Space, UpArrow, DownArrow, LeftArrow, RightArrow }
+	public enum KeyCode { None, A, D, Space, UpArrow, LeftArrow, RightArrow }
 
 	public static class Input {
 		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();

@@ -64,19 +64,21 @@ public static class Program {
 			return;
 		case "press":
 			GameObject target = Lookup(w[1]);
-			if(target != null && (w[2] == "UnlockFullVersion" || target.GetComponent<InAppBillingManager>() != null)) {
+			if(target == null) {
+				return;
+			}
+			if(w[2] == "UnlockFullVersion" || target.GetComponent<InAppBillingManager>() != null) {
 				// These answer the store; only the store stand-in may make them.
 				Console.WriteLine("refused: only the store sends " + w[2]);
+				return;
 			}
-			else if(target != null) {
-				if(w.Count > 3) {
-					target.SendMessage(w[2], Argument(w[3]));
-				}
-				else {
-					target.SendMessage(w[2]);
-				}
-				Engine.Frame();
+			if(w.Count > 3) {
+				target.SendMessage(w[2], Argument(w[3]));
 			}
+			else {
+				target.SendMessage(w[2]);
+			}
+			Engine.Frame();
 			return;
 		case "tap":
 			Touch(w[1], "tap", w);

@@ -126,10 +126,7 @@ public class PlayerTests {
 	public void HitsHurtBleedKnockBackAndBurn() {
 		Enter(save => { });
 		Engine.Run(2);
-		EnemyMeleeController enemy = Play.Obj("EnemyRoot").GetComponentsInChildren<EnemyMeleeController>()[0];
-		GameObject swing = enemy.weaponObject.GetComponent<WeaponAttribute>().damageObject;
-		enemy.transform.FindChild("character").SendMessage("Fire");
-		Play.Obj("Player").SendMessage("OnTriggerEnter", swing.GetComponent<Collider>());
+		StageScene.EnemySwingHitsPlayer();
 		Engine.Frame();
 		Assert.Equal(0.98f, Play.Obj("HUD/Base/Left/Player_life").transform.localScale.x, 3);
 		Assert.Equal("Doctor_head_hit", Play.Sprite("Player/Doctor/Head"));

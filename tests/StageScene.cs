@@ -91,6 +91,14 @@ static class StageScene {
 		root.GetComponent<Animation>().Stop();
 	}
 
+	// The first melee enemy lets go of its swing, which lands on the player.
+	public static void EnemySwingHitsPlayer() {
+		EnemyMeleeController enemy = Play.Obj("EnemyRoot").GetComponentsInChildren<EnemyMeleeController>()[0];
+		GameObject swing = enemy.weaponObject.GetComponent<WeaponAttribute>().damageObject;
+		enemy.transform.FindChild("character").SendMessage("Fire");
+		Play.Obj("Player").SendMessage("OnTriggerEnter", swing.GetComponent<Collider>());
+	}
+
 	// Throwers whose throw clip plays let go of their firebombs.
 	public static void Throw(int count) {
 		for(int i = 0; i < count; i++) {

@@ -85,10 +85,7 @@ public class StageFlowTests {
 		// Killed by an enemy's swing: the life left, 0, is saved.
 		EnterStage1(15);
 		Engine.Run(2);
-		EnemyMeleeController enemy = Play.Obj("EnemyRoot").GetComponentsInChildren<EnemyMeleeController>()[0];
-		GameObject hit = enemy.weaponObject.GetComponent<WeaponAttribute>().damageObject;
-		enemy.transform.FindChild("character").SendMessage("Fire");
-		Play.Obj("Player").SendMessage("OnTriggerEnter", hit.GetComponent<Collider>());
+		StageScene.EnemySwingHitsPlayer();
 		Engine.Frame();
 		Assert.True(Play.Obj("HUD/Alert/Text_Gameover").activeSelf);
 		Assert.EndsWith(",0", PlayerPrefs.GetString("SidaASavaData"));

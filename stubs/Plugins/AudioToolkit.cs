@@ -142,17 +142,11 @@ public class AudioController : MonoBehaviour {
 	}
 
 	public static bool PauseMusic() {
-		if (music == null) {
-			return false;
-		}
-		return true;
+		return music != null;
 	}
 
 	public static bool UnpauseMusic() {
-		if (music == null) {
-			return false;
-		}
-		return true;
+		return music != null;
 	}
 
 	public static bool StopMusic(float fadeOut) {

@@ -294,6 +294,7 @@ public class Stage4SideBEvent : MonoBehaviour {
 		molotov2.GetComponent<Stage4MolotovBController>().Laugh();
 		molotov3.GetComponent<Stage4MolotovBController>().Laugh();
 		molotov4.GetComponent<Stage4MolotovBController>().Laugh();
+		container.GetComponent<Stage4ContainerBController>().enabled = false;
 		this.enabled = false;
 	}
 }

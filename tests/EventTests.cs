@@ -38,12 +38,13 @@ public class EventTests {
 
 	// Pause, then Exit: the stage is lost, even while its clear is still playing out.
 	static void Quit() {
-		string stages = GameplayDataManager.sideAData.openedStage + GameplayDataManager.sideAData.recentStage;
+		SIDEDATA a = GameplayDataManager.sideAData, b = GameplayDataManager.sideBData;
+		string stages = a.openedStage + a.recentStage + b.openedStage + b.recentStage;
 		S.Touch("Right/Pause");
 		Play.Press("HUD/PauseMenu", "ExitButtonPressed");
 		Engine.Run(2.5f);
 		AssertFail();
-		Assert.Equal(stages, GameplayDataManager.sideAData.openedStage + GameplayDataManager.sideAData.recentStage);
+		Assert.Equal(stages, a.openedStage + a.recentStage + b.openedStage + b.recentStage);
 		Assert.Empty(Debug.errors);
 	}
 
@@ -271,6 +272,11 @@ public class EventTests {
 		AssertFail();
 		Assert.True(S.Playing(Play.Obj("molotov3"), "enemy_laugh"));
 		Assert.Empty(Debug.errors);
+
+		S.Stage4Play("B");
+		GameplayDataManager.sideBData.openedStage = "4";
+		Engine.Run(71.5f);
+		Quit();
 	}
 
 	[Fact]

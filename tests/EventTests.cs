@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using Xunit;
 using S = StageScene;
@@ -38,13 +39,13 @@ public class EventTests {
 
 	// Pause, then Exit: the stage is lost, even while its clear is still playing out.
 	static void Quit() {
-		SIDEDATA a = GameplayDataManager.sideAData, b = GameplayDataManager.sideBData;
-		string stages = a.openedStage + a.recentStage + b.openedStage + b.recentStage;
+		Func<string> stages = () => GameplayDataManager.sideAData.openedStage + GameplayDataManager.sideAData.recentStage + GameplayDataManager.sideBData.openedStage + GameplayDataManager.sideBData.recentStage;
+		string before = stages();
 		S.Touch("Right/Pause");
 		Play.Press("HUD/PauseMenu", "ExitButtonPressed");
 		Engine.Run(2.5f);
 		AssertFail();
-		Assert.Equal(stages, a.openedStage + a.recentStage + b.openedStage + b.recentStage);
+		Assert.Equal(before, stages());
 		Assert.Empty(Debug.errors);
 	}
 

@@ -307,7 +307,8 @@ public class EnemyBaseController : MonoBehaviour {
 					isShockEnd = true;
 
 					shocked.SetActive( false );
-					characterRoot.SetActive(true);
+					// A burning body stays hidden behind its flames until the burning ends.
+					characterRoot.SetActive(!isBurning);
 				}
 			}
 			else if(shockState==2) {
@@ -338,7 +339,8 @@ public class EnemyBaseController : MonoBehaviour {
 					burningTime=0;
 
 					burning.SetActive(false);
-					characterRoot.SetActive(true);
+					// A shocked body stays hidden until the shock ends.
+					characterRoot.SetActive(shockState != 1);
 				}
 			}
 
@@ -464,6 +466,8 @@ public class EnemyBaseController : MonoBehaviour {
 		//disable collider
 		((Collider)(this.gameObject.GetComponent<BoxCollider>())).enabled = false;
 
+			// A shock ends with death: the body shows burned or dying, not shocked.
+			shocked.SetActive(false);
 			if(isBurning) {
 				burning.SetActive(false);
 				burned.SetActive(true);
@@ -473,6 +477,7 @@ public class EnemyBaseController : MonoBehaviour {
 				iTween.MoveAdd(gameObject, iTween.Hash("x", 0f, "time", 1.4f,"oncomplete", "BurnedAnimaionEnd"));
 			}
 			else {
+				characterRoot.SetActive(true);
 				characterRoot.animation.Play(dieAnimationClip.name);
 				iTween.MoveAdd(gameObject, iTween.Hash("x", 0f, "time", 2.5f,"oncomplete", "DieAnimaionEnd"));
 			}

@@ -79,12 +79,15 @@ public class EnemyTests {
 		Assert.True(Shown(a, "shocked"));
 		a.SendMessage("OnTriggerStay", b.GetComponent<Collider>());
 		Assert.True(Shown(b, "shocked"));
+		// Burned to death while shocked, b stays hidden when its shock ends.
+		S.Hit(b, "bullet_Flame", "player_attack", 1, 0.9f);
 		float x = a.transform.position.x;
 		Engine.Run(0.95f);
 		Assert.Equal(x, a.transform.position.x);
 		Engine.Run(0.1f);
 		Assert.True(Shown(a, "character"));
 		Assert.False(Shown(a, "shocked"));
+		Assert.False(Shown(b, "character") || Shown(b, "shocked"));
 
 		int money = S.Player().money;
 		S.Hit(c, "bullet_Flame", "player_attack", 25, 0.9f);
@@ -107,6 +110,13 @@ public class EnemyTests {
 		Engine.Run(2.6f);
 		Assert.True(a == null);
 		Assert.NotNull(Play.Obj("FXManager/_SOUL(Clone)"));
+
+		// A first taser hit that kills shows the body dying, not shocked.
+		GameObject d = Spawn("Prefabs/Enemys/Service", -3.5f);
+		Engine.Frame();
+		S.Hit(d, "bullet_taiser", "player_attack", 100, -3.4f);
+		Assert.True(Shown(d, "character"));
+		Assert.False(Shown(d, "shocked"));
 		Assert.Empty(Debug.errors);
 	}
 

@@ -393,8 +393,8 @@ public class PlayerController : MonoBehaviour {
 			// will not clear the manhole.
 			this.gameObject.GetComponent<BoxCollider>().enabled = false;
 			isHoleIn = true;
-			// Hiding takes control away; Update returns early before input is read. Any move key
-			// then becomes the cue to climb out.
+			// Hiding takes control away; Update then reads no input but a move key, the cue to
+			// climb out once the HoleOut button shows.
 			lifeChargeTime = 0.0f;
 			isControlEnable = false;
 			return;
@@ -424,13 +424,13 @@ public class PlayerController : MonoBehaviour {
 
 		// force move등의 상황	
 		if(isControlEnable == false) {
+			buttonHoleOutDown = isHoleIn && HUDHoleOut.activeSelf && (buttonMoveLeftPressed || Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.LeftArrow) || buttonMoveRightPressed || Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.RightArrow));
 			buttonMoveLeftPressed = false;
 			buttonMoveRightPressed = false;
 			buttonJumpDown = false;
 			buttonFirstDown = false;
 			buttonSecondDown = false;
 			buttonHoleInDown = false;
-			buttonHoleOutDown = false;
 			return;
 		}
 

@@ -119,6 +119,15 @@ public class PlayerTests {
 		Assert.True(Player().FindChild("Doctor").gameObject.activeSelf);
 		Assert.True(StageScene.Player().isControlEnable);
 		Assert.True(Play.Obj("Player").GetComponent<BoxCollider>().enabled);
+
+		// Hidden again, a move key climbs out as the button does.
+		Play.Obj("Player").SendMessage("OnTriggerEnter", manhole.GetComponent<Collider>());
+		StageScene.Touch("Left/HoleIn");
+		Engine.Run(0.7f);
+		StageScene.Key(KeyCode.D, 0.1f);
+		Engine.Run(0.7f);
+		Assert.True(Player().FindChild("Doctor").gameObject.activeSelf);
+		Assert.True(StageScene.Player().isControlEnable);
 		Assert.Empty(Debug.errors);
 	}
 

@@ -86,6 +86,7 @@ public class Stage5SideAEvent : MonoBehaviour {
 				foreach(Transform child in civilRoot.transform) {
 					child.GetComponent<Stage5CivilAController>().Laugh();
 				}
+				return;
 			}
 			
 			// 아직 이벤트를 생성하지 않아도 되는 0초는 건너뜀.

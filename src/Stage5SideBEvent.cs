@@ -56,6 +56,7 @@ public class Stage5SideBEvent : MonoBehaviour {
 				timeCounter.SetActive(false);
 				this.enabled = false;
 				stage.GetComponent<StageManager>().OnClear();
+				return;
 			}
 			
 			// 아직 이벤트를 생성하지 않아도 되는 0초는 건너뜀.

@@ -324,6 +324,7 @@ public class EventTests {
 		Assert.True(Shown("HUD/Alert/Text_Clear"));
 		Assert.Equal(3, Count("CivilRoot"));
 		Assert.True(S.Playing(Play.Obj("CivilRoot/civil0"), "enemy_laugh"));
+		Assert.All(Play.Obj("CopRoot").GetComponentsInChildren<EnemyBaseController>(), cop => Assert.True(cop.IsDead()));
 		Assert.Empty(Debug.errors);
 	}
 
@@ -359,7 +360,7 @@ public class EventTests {
 		Defend(160);
 		Assert.True(Shown("HUD/Alert/Text_Clear"));
 		Assert.False(Shown("HUD/Base/timeCounter"));
-		Assert.True(Play.Obj("CivilRoot").transform.GetChild(0).GetComponent<Stage5CivilBController>().IsDead());
+		Assert.All(Play.Obj("CivilRoot").GetComponentsInChildren<Stage5CivilBController>(), civil => Assert.True(civil.IsDead()));
 		Assert.Empty(Debug.errors);
 	}
 

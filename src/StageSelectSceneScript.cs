@@ -843,7 +843,7 @@ public class StageSelectSceneScript : MonoBehaviour {
 	{
 		if (data.rangeWeaponOpen[index])
 		{
-			if (data.money >= DefineClass.bulletPrice[index])
+			if (data.money >= DefineClass.bulletPrice[index] && data.rangeWeaponBulletCount[index] < DefineClass.bulletMaxCount[index])
 			{
 				data.rangeWeaponBulletCount[index] += DefineClass.bulletBaseCount[index];
 				UseMoney(DefineClass.bulletPrice[index]);
@@ -862,7 +862,7 @@ public class StageSelectSceneScript : MonoBehaviour {
 	
 	public void FirstAidPressed()
 	{
-		if (data.playerLife < DefineClass.playerMaxLife)
+		if (data.playerLife < DefineClass.playerMaxLife && data.money >= DefineClass.firstAidPrice)
 		{
 			iTween.ValueTo(gameObject, iTween.Hash("from", data.playerLife, "to", DefineClass.playerMaxLife, "onupdate", "UpdateLifeBar", "easetype", "linear", "time", 0.8f));			
 			data.playerLife = DefineClass.playerMaxLife;

@@ -141,6 +141,10 @@ public class SelectTests {
 		Assert.True(Active("StageSelect/weapon/Button/Melee/blind"));
 		Assert.True(Active("StageSelect/weapon/Button/Range_2/blind"));
 		Assert.Equal(Color.red, Play.Obj("StageSelect/weapon/PriceTextMesh/Range_2").GetComponent<tk2dTextMesh>().shownColor);
+		GameplayDataManager.sideAData.money = 200;
+		GameplayDataManager.sideAData.playerLife = 500;
+		Play.Press("StageSelect", "FirstAidPressed");
+		Assert.Equal(new[] { 200, 500 }, new[] { GameplayDataManager.sideAData.money, GameplayDataManager.sideAData.playerLife });
 	}
 
 	[Fact]

@@ -44,17 +44,15 @@ public class HUDScript : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(width != Screen.width || height != Screen.height) {
+			// Only the change of ratio moves the panels, so they keep their scene placement
+			// and repeated resizes don't accumulate.
+			float offset = (float)Screen.width / Screen.height - (float)width / height;
 			width = Screen.width;
 			height = Screen.height;
-			//16:9 ratio - 4:3 ratio
-			float offset = (float)width / height - 1.34f;
-			// Rebuilt from a fixed base of (10, 10, 0), not the current position, so repeated
-			// resizes don't accumulate. The first layout in Start offsets the scene position
-			// instead.
-			Vector3 pos = new Vector3(10.0f, 10.0f, 0.0f);
+			Vector3 pos = gameObject.transform.FindChild("Base/Left").position;
 			pos.x -= offset;
 			gameObject.transform.FindChild("Base/Left").position = pos;
-			pos = new Vector3(10.0f, 10.0f, 0.0f);
+			pos = gameObject.transform.FindChild("Base/Right").position;
 			pos.x += offset;
 			gameObject.transform.FindChild("Base/Right").position = pos;
 		}

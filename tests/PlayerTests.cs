@@ -93,6 +93,14 @@ public class PlayerTests {
 		Assert.EndsWith(",3,1000", PlayerPrefs.GetString("SidaASavaData"));
 		StageScene.Touch("Right/Change");
 		Assert.Equal("pistol_nohand", Clip("HUD/Base/Left/RangeWeapon"));
+
+		// A narrower screen moves a side panel from where it stands by the change of ratio only.
+		Transform left = Play.Obj("HUD/Base/Left").transform;
+		left.position = new Vector3(8, 9.5f, 0);
+		Screen.width = 1024;
+		Engine.Frame();
+		Assert.Equal(8.32f, left.position.x, 3);
+		Assert.Equal(9.5f, left.position.y);
 		Assert.Empty(Debug.errors);
 	}
 

@@ -23,7 +23,7 @@ public class SplashSceneScript : MonoBehaviour
 				}
 			}
 
-			if (Time.time > 3.0f) {
+			if (!bSkipped && Time.time > 3.0f) {
 				bSkipped = true;
 				PlayerPrefs.SetString("NextScene", "Title");
 				FadeOut();

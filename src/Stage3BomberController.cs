@@ -189,7 +189,7 @@ public class Stage3BomberController : EnemyBaseController
 					{
 						// Near the pin the enemy walks one way and flips every 2 seconds; beyond
 						// 1.0 from the pin it heads back and resets that timer.
-						currentWaitDirectionTime += Time.deltaTime;
+						currentWaitDirectionTime += Time.fixedDeltaTime;
 						Move (waitMoveDirection);
 						if(currentWaitDirectionTime >= 2.0f)
 						{

@@ -164,11 +164,13 @@ public class Stage3SideAEvent : MonoBehaviour {
 						this.HUDLeftGo.SetActive(false);
 						this.HUDRightGo.SetActive(true);
 						this.HUDTriangle2.SetActive(false);
+						this.HUDDisarming.SetActive(false);
 					}
 					else{
 						this.HUDLeftGo.SetActive(true);
 						this.HUDRightGo.SetActive(false);
 						this.HUDTriangle2.SetActive(false);
+						this.HUDDisarming.SetActive(false);
 					}
 				}
 			}

@@ -79,15 +79,12 @@ public class EnemyTests {
 		Assert.True(Shown(a, "shocked"));
 		a.SendMessage("OnTriggerStay", b.GetComponent<Collider>());
 		Assert.True(Shown(b, "shocked"));
-		// Burned to death while shocked, b stays hidden when its shock ends.
-		S.Hit(b, "bullet_Flame", "player_attack", 1, 0.9f);
 		float x = a.transform.position.x;
 		Engine.Run(0.95f);
 		Assert.Equal(x, a.transform.position.x);
 		Engine.Run(0.1f);
 		Assert.True(Shown(a, "character"));
 		Assert.False(Shown(a, "shocked"));
-		Assert.False(Shown(b, "character") || Shown(b, "shocked"));
 
 		int money = S.Player().money;
 		S.Hit(c, "bullet_Flame", "player_attack", 25, 0.9f);

@@ -64,8 +64,7 @@ public class CameraController : MonoBehaviour {
 					// Steps are capped at 0.035 per tick, and a smaller gap is taken whole so the
 					// camera lands exactly.
 					if(playerAheadPositionX > -constAddingValueMax){
-						addingValue = playerAheadPositionX
-						;
+						addingValue = playerAheadPositionX;
 					}else{
 						addingValue = -constAddingValueMax;
 					}

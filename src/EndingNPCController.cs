@@ -34,7 +34,7 @@ public class EndingNPCController : EnemyBaseController
 
         // Random.Range with integer arguments excludes the upper bound, so this is a 50/50 choice
         // of starting direction.
-        if (UnityEngine.Random.Range(0, 2) == 0)
+        if (Random.Range(0, 2) == 0)
         {
             currentMoveDirection = true;
         }
@@ -301,7 +301,7 @@ public class EndingNPCController : EnemyBaseController
 
                 // A new random limit is drawn every frame, so the direction change happens at an
                 // uneven time after 3.5 s, at the latest after 7 s.
-                if (currentMoveDirTime > UnityEngine.Random.Range(3.5f, 7f))
+                if (currentMoveDirTime > Random.Range(3.5f, 7f))
                 {
                     currentMoveDirection = !currentMoveDirection;
                     currentMoveDirTime = 0f;
@@ -336,7 +336,7 @@ public class EndingNPCController : EnemyBaseController
 
         if (currentAIState == NPC_AI_STATE._WALK)
         {
-            moveForce = UnityEngine.Random.Range(0.003f, 0.010f);
+            moveForce = Random.Range(0.003f, 0.010f);
             characterRoot.animation[walkAnimationClip.name].speed = 0.6f;
         }
         else if (currentAIState == NPC_AI_STATE._RUN)

@@ -464,7 +464,7 @@ public class EnemyBaseController : MonoBehaviour {
 		isDead = true;
 
 		//disable collider
-		((Collider)(this.gameObject.GetComponent<BoxCollider>())).enabled = false;
+		this.gameObject.GetComponent<BoxCollider>().enabled = false;
 
 			// A shock ends with death: the body shows burned or dying, not shocked.
 			shocked.SetActive(false);

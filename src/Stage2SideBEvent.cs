@@ -158,7 +158,7 @@ public class Stage2SideBEvent : MonoBehaviour {
 				// 4 s, which triggers the blast.
 				int time = (int)(4-this.settedPackageTime);
 
-				this.settedPackage.transform.FindChild ("countdown").gameObject.GetComponent<tk2dTextMesh> ().text = (time).ToString();
+				this.settedPackage.transform.FindChild ("countdown").gameObject.GetComponent<tk2dTextMesh> ().text = time.ToString();
 				this.settedPackage.transform.FindChild ("countdown").gameObject.GetComponent<tk2dTextMesh> ().Commit ();
 
 				if (time <= 0) {

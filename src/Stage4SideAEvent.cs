@@ -208,7 +208,7 @@ public class Stage4SideAEvent : MonoBehaviour {
 	/// oncomplete advances the step.
 	/// </summary>
 	void Update_ContainerMove() {
-		iTween.MoveTo(container, iTween.Hash("x", 19.8f, "y", 2.4f, "easetype", "linear", "time", 3.0d, "oncomplete", "ProgressStepUp", "oncompletetarget", this.gameObject));
+		iTween.MoveTo(container, iTween.Hash("x", 19.8f, "y", 2.4f, "easetype", "linear", "time", 3.0f, "oncomplete", "ProgressStepUp", "oncompletetarget", this.gameObject));
 	}
 
 	/// <summary>

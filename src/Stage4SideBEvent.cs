@@ -187,7 +187,7 @@ public class Stage4SideBEvent : MonoBehaviour {
 			player.GetComponent<PlayerController>().ForceMove("to", 19.4f, 2.93f, 1.7f);
 			// Advances the step by the container tween's oncomplete after 3 s; the 3.5 s wait
 			// covers both this and the walk.
-			iTween.MoveTo(container, iTween.Hash("x", 19.8f, "y", 2.46f, "easetype", "linear", "time", 3.0d, "oncomplete", "ProgressStepUp", "oncompletetarget", this.gameObject));
+			iTween.MoveTo(container, iTween.Hash("x", 19.8f, "y", 2.46f, "easetype", "linear", "time", 3.0f, "oncomplete", "ProgressStepUp", "oncompletetarget", this.gameObject));
 			isExecuted = true;
 		}
 	}

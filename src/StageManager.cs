@@ -316,7 +316,7 @@ public class StageManager : MonoBehaviour
 	public void OnClear() {
 
 		// The message goes to every script on this object, including the event script.
-		base.gameObject.SendMessage("OnEventClear");
+		this.gameObject.SendMessage("OnEventClear");
 		HUDRoot.transform.FindChild("Alert/Text_Clear").gameObject.SetActive(true);
 		player.GetComponent<PlayerController>().Laugh();
 		player.GetComponent<PlayerController>().SetControlEnable(false);
@@ -395,7 +395,7 @@ public class StageManager : MonoBehaviour
 	// 게임 오버.
 	public void OnFail() {
 		
-		base.gameObject.SendMessage("OnEventFail");
+		this.gameObject.SendMessage("OnEventFail");
 		HUDRoot.transform.FindChild("Alert/Text_Gameover").gameObject.SetActive(true);
 		player.GetComponent<PlayerController>().Cry();
 		player.GetComponent<PlayerController>().SetControlEnable(false);
@@ -412,7 +412,7 @@ public class StageManager : MonoBehaviour
 
 	// 플레이어 사망.
 	public void OnPlayerDie() {
-		base.gameObject.SendMessage("OnEventFail");
+		this.gameObject.SendMessage("OnEventFail");
 		HUDRoot.transform.FindChild("Alert/Text_Gameover").gameObject.SetActive(true);
 		player.GetComponent<PlayerController>().SetControlEnable(false);
 
@@ -672,7 +672,7 @@ public class StageManager : MonoBehaviour
 		isGamePaused = false;
 
 		LaughEnemys();
-		base.gameObject.SendMessage("OnEventFail");
+		this.gameObject.SendMessage("OnEventFail");
 		HUDRoot.transform.FindChild("Alert/Text_Gameover").gameObject.SetActive(true);
 		// Enemies laugh both before and after Kill, which may spawn or change enemies in between.
 		player.GetComponent<PlayerController>().Kill();

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class WaterScript : MonoBehaviour {
 
-	public WaterScript() {}
-
 	void OnTriggerEnter(Collider other)
 	{
 		// Drops any firebomb regardless of layer.

@@ -40,7 +40,7 @@ public class SIDEDATA {
 			}
 		}
 		lastUsedRangeWeaponIndex = 0;
-		playerLife = 1000;
+		playerLife = DefineClass.playerMaxLife;
 	}
 }
 #endregion
@@ -140,7 +140,7 @@ public static class GameplayDataManager
 				}
 			}
 			sideAData.lastUsedRangeWeaponIndex = 0;
-			sideAData.playerLife = 1000;
+			sideAData.playerLife = DefineClass.playerMaxLife;
 		}
 		else if(side == "B") {
 			sideBData.clearCount++;
@@ -159,7 +159,7 @@ public static class GameplayDataManager
 				}
 			}
 			sideBData.lastUsedRangeWeaponIndex = 0;
-			sideBData.playerLife = 1000;
+			sideBData.playerLife = DefineClass.playerMaxLife;
 		}
 	}
 

@@ -78,7 +78,7 @@ public class PlayerController : MonoBehaviour {
 	private bool buttonHoleOutDown = false;
 
 	// lifebar
-	private int curLife = 1000;
+	private int curLife = DefineClass.playerMaxLife;
 	private GameObject HUDLifeBar;
 
 	// money

@@ -114,11 +114,11 @@ public class CocktailController : CurvedBulletBaseController
         // gravity times half that count, so the bottle rises for about half of its flight.
         // Example: distance 1.0 with a move force of 0.02 gives 51 steps, 25.5, and a launch speed
         // of -0.0035 * 25.5.
-        int distance2 = (int)(distance / damageAttributeScript.constBulletMoveForce) + 1;
+        int steps = (int)(distance / damageAttributeScript.constBulletMoveForce) + 1;
 
-        float movingTime2 = (float)distance2 * 0.5f;
+        float movingTime = (float)steps * 0.5f;
 
-        fallDownVelocity = -(constGravityAcc * movingTime2);
+        fallDownVelocity = -(constGravityAcc * movingTime);
 
         // Endless spin while in flight; BreakBottle stops it and resets the rotation.
         iTween.RotateAdd(this.gameObject, iTween.Hash("z", 1080f, "easetype", "linear", "looptype", "loop", "time", 1f));

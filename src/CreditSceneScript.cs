@@ -9,7 +9,7 @@ public class CreditSceneScript : MonoBehaviour
 
 	public GameObject spriteHair;
 	public GameObject spriteBack;
-	float r;
+	float spriteChoice;
 
 	void Start () {
 	}
@@ -17,7 +17,7 @@ public class CreditSceneScript : MonoBehaviour
 	void OnEnable () {
 		companyInfo.transform.localPosition = new Vector3(companyInfo.transform.localPosition.x, -2.0f, 0.0f);
 		iTween.MoveTo(companyInfo.gameObject, iTween.Hash("y",0.27f,"easetype","linear","time",10.0f));
-		r = UnityEngine.Random.Range(-1.0f,1.0f);
+		spriteChoice = UnityEngine.Random.Range(-1.0f,1.0f);
 
 		iTween.ValueTo(gameObject, iTween.Hash("from",0.0f,"to",1.0f,"easetype","linear","time",0.8f,"onupdate","SetSpriteAlpha"));
 		
@@ -34,7 +34,7 @@ public class CreditSceneScript : MonoBehaviour
 	
 	public void SetSpriteAlpha(float a) {
 		spotlight.GetComponent<tk2dSprite>().color = new Color(1.0f,1.0f,1.0f,a);
-		if (r < 0.0f)
+		if (spriteChoice < 0.0f)
 		{
 			spriteFight.GetComponent<tk2dAnimatedSprite>().color = new Color(1.0f,1.0f,1.0f,a);
 			spriteHair.GetComponent<tk2dAnimatedSprite>().color = new Color(1.0f,1.0f,1.0f,0);

@@ -169,10 +169,10 @@ public class Stage3BomberController : EnemyBaseController
 			{
 				if(FFM.IsFixedFrame())
 				{
-					float a = gameObject.transform.position.x - pinPosition;
-					if(Mathf.Abs(a) > 1.0f)
+					float offsetFromPin = gameObject.transform.position.x - pinPosition;
+					if(Mathf.Abs(offsetFromPin) > 1.0f)
 					{
-						if(a > 0) // goto left
+						if(offsetFromPin > 0) // goto left
 						{
 							Move(false);
 							waitMoveDirection = false;

@@ -92,8 +92,8 @@ public class Stage3SideBEvent : MonoBehaviour {
 				iTween.MoveAdd(this.gameObject.transform.FindChild("SCROLL_LAYER_1").gameObject, iTween.Hash("y", 0.2f, "easetype", "linear", "time", waitTime - 0.5f));
 				iTween.ScaleAdd(this.gameObject.transform.FindChild("SCROLL_LAYER_1").gameObject, iTween.Hash("x", 0.3f, "y", 0.6f, "easetype", "linear", "time", waitTime - 0.5f));
 
-				Transform scroll5 = this.gameObject.transform.FindChild("SCROLL_LAYER_2");
-				foreach(Transform child in scroll5){
+				Transform scroll2 = this.gameObject.transform.FindChild("SCROLL_LAYER_2");
+				foreach(Transform child in scroll2){
 					iTween.MoveAdd(child.gameObject, iTween.Hash("y", -0.25f, "easetype", "linear", "time", waitTime - 0.5f));
 					iTween.ScaleAdd(child.gameObject, iTween.Hash("x", 0.1f, "y", 0.15f, "easetype", "linear", "time", waitTime - 0.5f));
 				}

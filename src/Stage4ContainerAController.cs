@@ -13,7 +13,7 @@ public class Stage4ContainerAController : MonoBehaviour {
 	[HideInInspector]
 	public GameObject hook;
 	private int hittedCount;
-	private bool isFailed;
+	private bool isDropped;
 
 	// Use this for initialization
 	void Start () {
@@ -39,7 +39,7 @@ public class Stage4ContainerAController : MonoBehaviour {
 				// shake. Its oncomplete calls DropContainer on this object.
 				if(hittedCount >= 10)
 				{
-					isFailed = true;
+					isDropped = true;
 					this.gameObject.GetComponent<BoxCollider>().enabled = false;
 					
 					iTween.ShakePosition(this.gameObject, iTween.Hash("x",0.5f,"y",0.6f,"time",1.8f,"oncomplete","DropContainer"));
@@ -50,7 +50,7 @@ public class Stage4ContainerAController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(!isFailed)
+		if(!isDropped)
 		{
 			if(FFM.IsFixedFrame())
 			{

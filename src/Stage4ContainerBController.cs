@@ -14,7 +14,7 @@ public class Stage4ContainerBController : MonoBehaviour {
 	[HideInInspector]
 	public GameObject hook;
 	private int hittedCount;
-	private bool isFailed;
+	private bool isDropped;
 
 	// Use this for initialization
 	void Start () {
@@ -38,7 +38,7 @@ public class Stage4ContainerBController : MonoBehaviour {
 				
 				if(hittedCount >= 10)
 				{
-					isFailed = true;
+					isDropped = true;
 					this.gameObject.GetComponent<BoxCollider>().enabled = false;
 					
 					iTween.ShakePosition(this.gameObject, iTween.Hash("x",0.5f,"y",0.6f,"time",1.8f,"oncomplete","DropContainer"));
@@ -49,18 +49,18 @@ public class Stage4ContainerBController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(!isFailed)
+		if(!isDropped)
 		{
 			if(FFM.IsFixedFrame())
 			{
 				// The player is carried along at the container's speed and pinned to z 0, as if
 				// standing on it.
-				Vector3 pos2 = player.transform.position;
+				Vector3 playerPos = player.transform.position;
 				
-				pos2.x += containerMoveForce;
-				pos2.z = 0;
+				playerPos.x += containerMoveForce;
+				playerPos.z = 0;
 				
-				player.transform.position = pos2;
+				player.transform.position = playerPos;
 				
 				
 				

@@ -190,12 +190,12 @@ public class Stage6Event : MonoBehaviour {
 					dirNum = 1;
 				}
 
-				float spawnPos = Random.Range(0.8f, 2.5f);
+				float distance = Random.Range(0.8f, 2.5f);
 				if(dirNum == 0) {
-					pos.x -= spawnPos;
+					pos.x -= distance;
 				}
 				else {
-					pos.x += spawnPos;
+					pos.x += distance;
 				}
 				if(guardSpawnAreaMin.transform.position.x > pos.x) {
 					pos.x = guardSpawnAreaMin.transform.position.x;

@@ -81,30 +81,30 @@ public class Stage6MONAController : EnemyBaseController {
 
 		curAIStateTime += Time.deltaTime;
 
-		float tmpX = player.transform.position.x - gameObject.transform.position.x;
+		float distanceX = player.transform.position.x - gameObject.transform.position.x;
 
 		switch(currentAIState) {
 		case MONA_AI_STATE._WAIT: {
-			if(lockDoor.GetComponent<Stage06LockDoorController>().enabled == false && Mathf.Abs(tmpX) < 2) {
+			if(lockDoor.GetComponent<Stage06LockDoorController>().enabled == false && Mathf.Abs(distanceX) < 2) {
 				ChangeAIState(MONA_AI_STATE._CHASE);
 			}
 		} break;
 		case MONA_AI_STATE._CHASE: {
 			if (FFM.IsFixedFrame())
 			{
-				if(tmpX > 0) {
+				if(distanceX > 0) {
 					Move(true);
 				} else {
 					Move(false);
 				}
-				if(Mathf.Abs(tmpX) < 0.2f) {
+				if(Mathf.Abs(distanceX) < 0.2f) {
 					// attack
 					ChangeAIState(MONA_AI_STATE._ATTACK);
 				}
 			}
 		} break;
 		case MONA_AI_STATE._ATTACK: {
-			if(Mathf.Abs(tmpX) > 0.2f) {
+			if(Mathf.Abs(distanceX) > 0.2f) {
 				ChangeAIState(MONA_AI_STATE._CHASE);
 			} else {
 				if(characterRoot.GetComponent<Animation>().IsPlaying(clawAnimationClip.name) == false) {

@@ -160,8 +160,8 @@ public class Stage1MolotovController : EnemyBaseController
     }
 
     /// <summary>
-    /// Fire is private and not called in this class; Unity animation events can call private
-    /// methods on a component of the animated object, so it is likely the throw clip's event.
+    /// Called by name from the character root's AnimationEventListener, on the throw clip's
+    /// event.
     /// </summary>
     private void Fire()
     {

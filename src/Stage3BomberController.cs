@@ -54,8 +54,8 @@ public class Stage3BomberController : EnemyBaseController
 		base.Start (); // MUST CALL
 		
 		moveForce = Random.Range(constMoveForceMin, constMoveForceMax);
-		// Difficulty scales life as life * (1 + difficulty); with a difficulty of 0.5, a life of
-		// 10 becomes 15.
+		// Difficulty scales life as life * (1 + difficulty); with a difficulty of 1, a life of
+		// 10 becomes 20.
 		life += life * GameObject.Find("Stage").GetComponent<StageManager>().GetDifficulty();
 		
 		// Clips are added only when the root has no Animation yet, so a prefab that already
@@ -322,8 +322,8 @@ public class Stage3BomberController : EnemyBaseController
 	}
 	
 	/// <summary>
-	/// Takes no arguments and is not called here; it looks meant to be triggered at the release
-	/// point of the throw clip.
+	/// Called by name from the character root's AnimationEventListener, on the throw clip's
+	/// event.
 	/// </summary>
 	void Fire()
 	{

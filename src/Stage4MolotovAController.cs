@@ -110,8 +110,8 @@ public class Stage4MolotovAController : EnemyBaseController
 		//	MOLOTOV AI
 		if(currentAIState == MOLOTOV_AI_STATE._MANUAL)
 		{
-			// In manual mode a throw happens only after the SetThrow animation event, and the flag
-			// is consumed so one event gives one throw.
+			// In manual mode a throw happens only after a SetThrow call from the event, and the flag
+			// is consumed so one call gives one throw.
 			if(readyToFire && !isThrowing)
 			{
 				// A zero x gap counts as left.

@@ -77,7 +77,7 @@ public class Stage4MolotovBController : EnemyBaseController
 		//	MOLOTOV AI
 		if(currentAIState == MOLOTOV_AI_STATE._MANUAL)
 		{
-			// Manual mode throws once per SetThrow animation event; the flag is reset right after.
+			// Manual mode throws once per SetThrow call from the event; the flag is reset right after.
 			if(readyToFire && !isThrowing)
 			{
 				// A zero x gap counts as left.

@@ -243,7 +243,7 @@ public class Stage4SideAEvent : MonoBehaviour {
 		}
 		
 		// Whole seconds since Play began; each second is handled once. Throwers fire every 5, 6
-		// and 7 s, all three together at 0 s and again at 210 s.
+		// and 7 s, all three together first at 210 s.
 		int currentEventTime = (int)currentStepTime;
 		if(lastEventTime != currentEventTime) {
 			// 0 also passes every modulo check, but second 0 equals lastEventTime's initial 0, so

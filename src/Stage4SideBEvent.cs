@@ -227,7 +227,7 @@ public class Stage4SideBEvent : MonoBehaviour {
 		}
 		
 		// Checked once per whole second: throwers fire every 3, 4, 5 and 6 s, and every 9 s all
-		// four fire again, so a second such as 18 can throw twice from one thrower.
+		// four fire; a second such as 18 calls SetThrow twice on one thrower, still one throw.
 		int currentEventTime = (int)currentStepTime;
 		if(lastEventTime != currentEventTime) {
 			// Second 0 matches lastEventTime's initial 0 and is skipped, so the first throw is at

@@ -307,7 +307,7 @@ public class TitleSceneScript : MonoBehaviour
 		// them by -1.6.
 		iTween.MoveAdd(optionPanel, new Vector3(1.6f, 0, 0), animatedTime);
 
-		// A zero scale hides the board before Open. The z value of -5 is kept as it stands.
+		// A zero scale hides the board before Open.
 		rankBoard.transform.localScale = new Vector3(0, 0, -5f);
 		rankBoard.GetComponent<BBScoreBoard>().Open();
 

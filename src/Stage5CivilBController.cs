@@ -49,12 +49,12 @@ public class Stage5CivilBController : EnemyBaseController {
 		// Clips are only registered when no Animation exists yet, so a prefab that already carries
 		// one must supply every clip name used by Play and CrossFade.
 		if ( characterRoot.GetComponent<Animation>() == null ) {
-			Animation testAnimation = characterRoot.AddComponent<Animation>();
-			testAnimation.AddClip(idleAnimationClip, idleAnimationClip.name);
-			testAnimation.AddClip(walkAnimationClip, walkAnimationClip.name);
-			testAnimation.AddClip(swingAnimationClip, swingAnimationClip.name);
-			testAnimation.AddClip(dieAnimationClip, dieAnimationClip.name);
-			testAnimation.AddClip(laughAnimationClip, laughAnimationClip.name);
+			Animation anim = characterRoot.AddComponent<Animation>();
+			anim.AddClip(idleAnimationClip, idleAnimationClip.name);
+			anim.AddClip(walkAnimationClip, walkAnimationClip.name);
+			anim.AddClip(swingAnimationClip, swingAnimationClip.name);
+			anim.AddClip(dieAnimationClip, dieAnimationClip.name);
+			anim.AddClip(laughAnimationClip, laughAnimationClip.name);
 		}
 		// The int cast truncates the difficulty product, so the damage only grows at every second
 		// difficulty step: difficulty 3 gives 1 + 1*(int)1.5 = 2, and difficulty 4 gives 3.

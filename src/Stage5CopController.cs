@@ -24,11 +24,11 @@ public class Stage5CopController : EnemyBaseController {
 		base.Start();
 
 		if ( characterRoot.GetComponent<Animation>() == null ) {
-			Animation testAnimation = characterRoot.AddComponent<Animation>();
-			testAnimation.AddClip(walkAnimationClip, walkAnimationClip.name);
-			testAnimation.AddClip(swingAnimationClip, swingAnimationClip.name);
-			testAnimation.AddClip(dieAnimationClip, dieAnimationClip.name);
-			testAnimation.AddClip(laughAnimationClip, laughAnimationClip.name);
+			Animation anim = characterRoot.AddComponent<Animation>();
+			anim.AddClip(walkAnimationClip, walkAnimationClip.name);
+			anim.AddClip(swingAnimationClip, swingAnimationClip.name);
+			anim.AddClip(dieAnimationClip, dieAnimationClip.name);
+			anim.AddClip(laughAnimationClip, laughAnimationClip.name);
 		}
 		characterRoot.GetComponent<Animation>()[walkAnimationClip.name].speed = 1.5f;
 

@@ -29,11 +29,11 @@ public class Stage6MONAController : EnemyBaseController {
 		base.Start();
 
 		if ( characterRoot.GetComponent<Animation>() == null ) {
-			Animation testAnimation = characterRoot.AddComponent<Animation>();
-			testAnimation.AddClip(walkAnimationClip, walkAnimationClip.name);
-			testAnimation.AddClip(clawAnimationClip, clawAnimationClip.name);
-			testAnimation.AddClip(dieAnimationClip, dieAnimationClip.name);
-			testAnimation.AddClip(laughAnimationClip, laughAnimationClip.name);
+			Animation anim = characterRoot.AddComponent<Animation>();
+			anim.AddClip(walkAnimationClip, walkAnimationClip.name);
+			anim.AddClip(clawAnimationClip, clawAnimationClip.name);
+			anim.AddClip(dieAnimationClip, dieAnimationClip.name);
+			anim.AddClip(laughAnimationClip, laughAnimationClip.name);
 		}
 
 		moveForce = Random.Range(0.023f, 0.027f);

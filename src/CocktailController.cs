@@ -116,7 +116,7 @@ public class CocktailController : CurvedBulletBaseController
         // of -0.0035 * 25.5.
         int steps = (int)(distance / damageAttributeScript.constBulletMoveForce) + 1;
 
-        float movingTime = (float)steps * 0.5f;
+        float movingTime = steps * 0.5f;
 
         fallDownVelocity = -(constGravityAcc * movingTime);
 
